@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Pooled object: Init takes it out of the pool, Retire parks it back under its spawner.
+/// </summary>
+public class Spawnable : BaseClass {
+    public Spawner spawner;
+
+    public virtual void Init() {
+        gc.SetActive(true);
+
+        tc.parent = null;
+    }
+    public virtual void Retire() {
+        tc.parent = spawner.tc;
+
+        gc.SetActive(false);
+    }
+}
