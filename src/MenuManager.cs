@@ -216,6 +216,8 @@ public class MenuManager : BaseClass
 			SA_Singleton<AndroidInAppPurchaseManager>.instance.loadStore();
 			SA_Singleton<AndroidInAppPurchaseManager>.instance.addEventListener(AndroidInAppPurchaseManager.ON_PRODUCT_PURCHASED, OnProductPurchased);
 			
+			banner = SA_Singleton<GoogleMobileAd>.instance.CreateAdBanner(droidAdMob);
+			
 			FB.Init(() => { }, null, null);
 		
 			firstTime = false;
