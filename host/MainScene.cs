@@ -6,7 +6,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 
-static class MainScene
+public static class MainScene
 {
     const int Blocks = 8, Platforms = 9, Stops = 10, Door = 11, Kills = 12;
     const float UiX = -10000;
@@ -15,8 +15,8 @@ static class MainScene
     static readonly Material video = new Material();
     static readonly Color[][] palettes =
     {
-        new[] { new Color(0.1f, 0.1f, 0.2f, 1), new Color(0.2f, 0.1f, 0.3f, 1), Color.white, new Color(0.6f, 0.9f, 1, 1) },
         new[] { new Color(0.3f, 0.1f, 0.1f, 1), new Color(0.5f, 0.2f, 0.1f, 1), new Color(1, 0.9f, 0.7f, 1), Color.white },
+        new[] { new Color(0.1f, 0.1f, 0.2f, 1), new Color(0.2f, 0.1f, 0.3f, 1), Color.white, new Color(0.6f, 0.9f, 1, 1) },
         new[] { new Color(0.05f, 0.2f, 0.1f, 1), new Color(0.1f, 0.3f, 0.3f, 1), new Color(0.8f, 1, 0.8f, 1), Color.green },
     };
 
@@ -88,10 +88,10 @@ static class MainScene
         Camera uiCam = uiCamObject.AddComponent<Camera>();
         var sizer = Make("CameraSizer").AddComponent<CameraSizer>();
         sizer.cameras = new[] { cam, uiCam };
-        sizer.minSizePortrait = new Vector2(200, 300);
-        sizer.maxSizePortrait = new Vector2(320, 480);
-        sizer.minSizeLandscape = new Vector2(300, 200);
-        sizer.maxSizeLandscape = new Vector2(480, 320);
+        sizer.minSizePortrait = new Vector2(120, 180);
+        sizer.maxSizePortrait = new Vector2(160, 240);
+        sizer.minSizeLandscape = new Vector2(180, 120);
+        sizer.maxSizeLandscape = new Vector2(240, 160);
 
         MyButton Button(string name, GameObject parent, MyButton.Actions action, string parameter = null)
         {

@@ -88,7 +88,7 @@ static class Program
             if (c is SpriteRenderer s) text += " sprite " + (s.sprite == null ? "none" : s.sprite.name) + " color " + s.color + (s.enabled ? "" : " hidden");
             else if (c is Renderer r) text += " material " + r.material.color + " texture " + (r.material.mainTexture == null ? "none" : r.material.mainTexture.name);
             if (c is Camera cam) text += " size " + cam.orthographicSize + " background " + cam.backgroundColor;
-            if (c is AudioSource a) text += a.isPlaying ? " playing" : " silent";
+            if (c is AudioSource a) text += (a.isPlaying ? " playing" : " silent") + " volume " + a.volume;
             if (c is Behaviour b && !(c is AudioSource) && !b.enabled) text += " " + c.GetType().Name + " disabled";
         }
         Console.WriteLine(text);
