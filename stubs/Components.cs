@@ -95,9 +95,9 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1;
-        public int state;
 
-        public void Play(int stateNameHash) { state = stateNameHash; }
+        /// <summary>Nothing is animated here.</summary>
+        public void Play(int stateNameHash) { }
 
         /// <summary>A hash that is the same on every run (FNV-1a).</summary>
         public static int StringToHash(string name)
@@ -123,7 +123,7 @@ namespace UnityEngine
         public bool isTrigger;
     }
 
-    public struct Box
+    struct Box
     {
         public float left, bottom, right, top;
         public bool Overlaps(Box o) { return left <= o.right && right >= o.left && bottom <= o.top && top >= o.bottom; }
