@@ -19,7 +19,11 @@ static class Program
         while (!Engine.Quitting && (line = Console.ReadLine()) != null)
         {
             if (line.Trim().Length == 0) continue;
-            Run(line.Trim());
+            try { Run(line.Trim()); }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine("cannot read the command: " + line);
+            }
             Console.WriteLine(Status());
         }
         // As the engine does when the app closes.
