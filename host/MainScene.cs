@@ -13,6 +13,7 @@ public static class MainScene
     static readonly Sprite blank = new Sprite { name = "blank" };
     static readonly Sprite[] digits = Enumerable.Range(0, 10).Select(i => new Sprite { name = i.ToString() }).ToArray();
     static readonly Material video = new Material();
+    static readonly string[] levelTexts = Enumerable.Range(1, 20).Select(n => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Levels", n + ".txt"))).ToArray();
     static readonly Color[][] palettes =
     {
         new[] { new Color(0.3f, 0.1f, 0.1f, 1), new Color(0.5f, 0.2f, 0.1f, 1), new Color(1, 0.9f, 0.7f, 1), Color.white },
@@ -29,12 +30,7 @@ public static class MainScene
         return g;
     }
 
-    static SpriteRenderer Look(GameObject g, Sprite sprite = null)
-    {
-        var r = g.AddComponent<SpriteRenderer>();
-        r.sprite = sprite ?? blank;
-        return r;
-    }
+    static void Look(GameObject g) { g.AddComponent<SpriteRenderer>().sprite = blank; }
 
     static GameObject Box(GameObject g, float cx, float cy, float w, float h, bool trigger = false)
     {
@@ -45,12 +41,7 @@ public static class MainScene
         return g;
     }
 
-    static TextMesh Text(string name, GameObject parent, string text = "")
-    {
-        var t = Make(name, parent).AddComponent<TextMesh>();
-        t.text = text;
-        return t;
-    }
+    static TextMesh Text(string name, GameObject parent) { return Make(name, parent).AddComponent<TextMesh>(); }
 
     static AudioSource Sound(GameObject sounds, string name)
     {
@@ -268,8 +259,9 @@ public static class MainScene
         game.stopSpawner = Pool<Spawnable>("Stop", 12, Stops, (g, s) => Box(g, 0, 0, 16, 16).GetComponent<SpriteRenderer>().enabled = false);
         game.spikeSpawner = Pool<Spawnable>("Spike", 24, Kills, (g, s) => Box(g, 0, 0, 12, 6, true));
         game.ballSpawner = Pool<MonsterBall>("Ball", 6, Kills, (g, s) => { Box(g, 0, 0, 14, 14, true); s.layerMask = 1 << Blocks; });
-        game.monsterSpawner = Pool<Monster>("Monster", 8, Kills, (g, s) => { Box(g, 0, 8, 12, 12, true); s.layerMask = (1 << Blocks) | (1 << Stops); });
-        game.ghostSpawner = Pool<Monster>("Ghost", 6, Kills, (g, s) => { Box(g, 0, 8, 12, 12, true); s.layerMask = (1 << Blocks) | (1 << Stops); s.canShoot = true; s.shoot = shoot; });
+        Action<GameObject, Monster> walker = (g, s) => { Box(g, 0, 8, 12, 12, true); s.layerMask = (1 << Blocks) | (1 << Stops); };
+        game.monsterSpawner = Pool("Monster", 8, Kills, walker);
+        game.ghostSpawner = Pool<Monster>("Ghost", 6, Kills, (g, s) => { walker(g, s); s.canShoot = true; s.shoot = shoot; });
         game.bulletSpawner = Pool<Bullet>("Bullet", 12, Kills, (g, s) => Box(g, 0, 0, 6, 4, true));
         game.goopSpawner = Pool<Goop>("Goop", 6, 0, (g, s) => s.shoot = drip);
         game.dropSpawner = Pool<GoopDrop>("Drop", 12, Kills, (g, s) => Box(g, 0, 0, 6, 6, true));
@@ -286,7 +278,7 @@ public static class MainScene
         game.levels = Enumerable.Range(1, 20).Select(n =>
         {
             var level = Make("Level " + n, gameRoot, 0, 0, 0, false).AddComponent<Level>();
-            level.level = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Levels", n + ".txt")));
+            level.level = new TextAsset(levelTexts[n - 1]);
             level.boss = boss;
             Color[] p = palettes[(n - 1) % palettes.Length];
             level.colorBg1 = p[0];

@@ -212,15 +212,16 @@ namespace UnityEngine
         const string FileName = "playerprefs.txt";
         static Dictionary<string, object> values;
 
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, FileName); } }
+
         static Dictionary<string, object> Values
         {
             get
             {
                 if (values != null) return values;
                 values = new Dictionary<string, object>();
-                string path = Path.Combine(Application.persistentDataPath, FileName);
-                if (File.Exists(path))
-                    foreach (string[] f in File.ReadAllLines(path).Select(l => l.Split('\t')).Where(f => f.Length == 3))
+                if (File.Exists(FilePath))
+                    foreach (string[] f in File.ReadAllLines(FilePath).Select(l => l.Split('\t')).Where(f => f.Length == 3))
                         values[f[1]] = f[0] == "int" ? int.Parse(f[2], CultureInfo.InvariantCulture)
                             : f[0] == "float" ? float.Parse(f[2], CultureInfo.InvariantCulture) : (object)f[2];
                 return values;
@@ -240,7 +241,7 @@ namespace UnityEngine
 
         public static void Save()
         {
-            File.WriteAllLines(Path.Combine(Application.persistentDataPath, FileName), Values.Select(p =>
+            File.WriteAllLines(FilePath, Values.Select(p =>
                 (p.Value is int ? "int" : p.Value is float ? "float" : "string") + "\t" + p.Key + "\t" + Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
         }
     }

@@ -73,7 +73,7 @@ public class JobTests
         Assert.True(Hero(s[18])[1] > 40);
         Play wall = new Play().Run("wait 1;click Play;wait 0.3;press LeftArrow;release LeftArrow;wait 1.5");
         Assert.Equal(1, Hero(wall.Last)[2]);
-        Assert.NotEqual(p.Line("Cameras:"), p.Output.Split('\n').First(l => l.StartsWith("Cameras:")));
+        Assert.NotEqual(p.Line("Cameras:"), p.Lines("Cameras:")[0]);
     }
 
     [Fact]
@@ -160,8 +160,7 @@ public class JobTests
     public void ScreenFitting_SizesCamerasAndAnchorsTheHud()
     {
         Play p = new Play().Run("wait 1;click Play;show Main Camera;show Pause;screen 960 640;show Main Camera;show Pause");
-        string[] cams = p.Output.Split('\n').Where(l => l.StartsWith("Main Camera:")).ToArray();
-        string[] pause = p.Output.Split('\n').Where(l => l.StartsWith("Pause:")).ToArray();
+        string[] cams = p.Lines("Main Camera:"), pause = p.Lines("Pause:");
         Assert.Contains("size 120 ", cams[0]);
         Assert.Contains("at (-9930.0, 110.0)", pause[0]);
         Assert.Contains("size 80 ", cams[1]);

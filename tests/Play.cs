@@ -28,9 +28,10 @@ class Play
         return this;
     }
 
-    public string[] Statuses { get { return Output.Split('\n').Where(l => l.StartsWith("[screen")).ToArray(); } }
+    public string[] Lines(string start) { return Output.Split('\n').Where(l => l.StartsWith(start)).ToArray(); }
+    public string[] Statuses { get { return Lines("[screen"); } }
     public string Last { get { return Statuses.Last(); } }
-    public string Line(string start) { return Output.Split('\n').Last(l => l.StartsWith(start)); }
+    public string Line(string start) { return Lines(start).Last(); }
 
     public string Prefs { get { return Path.Combine(Dir, "playerprefs.txt"); } }
 }
