@@ -36,11 +36,11 @@ public class BossMan : BaseClass {
     dY-=gravity*dt;
     if (dY < -terminalVelocity) dY = -terminalVelocity;
 
-    // Correction for a frame longer than one tick; for dt 1.5 this is (2.25-1.5)/2*0.2 = 0.075,
-    // and zero at dt 1.
+    // Correction for a frame longer or shorter than one tick; for dt 1.5 this is
+    // (2.25-1.5)/2*0.2 = 0.075, and zero at dt 1.
     float g = (Mathf.Pow(dt, 2)-dt)/2*gravity;
 
-    float dv = dY*dt+Mathf.Abs(g);
+    float dv = dY*dt+g;
 
     v.y+=dv;
     

@@ -15,11 +15,9 @@ public class ColorChanger : BaseClass {
     else c = ColorManager.instance.colorFg;
 
     if (sc != null) {
-      sc.color = c;
-
-      // The alpha kept here applies only to the later targets; the sprite has already taken the
-      // full color, alpha included.
       if (keepAlpha) c.a = sc.color.a;
+
+      sc.color = c;
     }
 
     if (mat != null) mat.color = c;

@@ -135,7 +135,7 @@ public class MenuManager : BaseClass
 		
 		set
 		{
-			if (value > _levelUnlocked)
+			if (value > levelUnlocked)
 			{
 				_levelUnlocked = value;
 				EncryptedPlayerPrefs.SetInt("level_unlocked", value);

@@ -33,7 +33,7 @@ public class MonsterBall : Spawnable {
         // Corrects the per-frame Euler step for fractional frame counts; zero when dt is exactly
         // 1.
         float acc = (Mathf.Pow(dt, 2) - dt) / 2 * gravity;
-        float dist = dY * dt + Mathf.Abs(acc);
+        float dist = dY * dt + acc;
         v.y += dist;
         v = CheckVertical(v);
         tc.position = v;

@@ -153,7 +153,7 @@ public class MyPlayer : BaseClass {
             }
             if(raw_jump && !rightUsed) {
                 rightUsed = true;
-                dY += 6;
+                dY = 6;
 
                 btnRight.gc.SetActive(false);
                 // Cleared so a second jump can't trigger before the next ground contact.
@@ -193,7 +193,7 @@ public class MyPlayer : BaseClass {
 
 
         float acc = (Mathf.Pow(frames, 2) - frames) / 2 * gravity;
-        float dist = dY * frames + Mathf.Abs(acc);
+        float dist = dY * frames + acc;
         v.y += dist;
 
         // Vertical before horizontal: CheckHorizontal reads grounded set here.

@@ -9,8 +9,8 @@ public class TakeScreenshot : MonoBehaviour
 
     /// <summary>
     /// Editor only. Every two seconds it captures the screen at scale times the resolution, until
-    /// the object is destroyed. Slashes in the date are replaced because they would act as path
-    /// separators.
+    /// the object is destroyed. Slashes and colons in the date are replaced because they would act
+    /// as path separators or are not allowed in file names.
     /// </summary>
     IEnumerator Start()
     {
@@ -21,7 +21,7 @@ public class TakeScreenshot : MonoBehaviour
             {
                 yield return new WaitForSeconds(2);
                 screenshotCount++;
-                string screenshotFilename = "screenshot " + Screen.width * scale + " " + Screen.height * scale + " " + DateTime.Now.ToString().Replace("/", "-") + ".png";
+                string screenshotFilename = "screenshot " + Screen.width * scale + " " + Screen.height * scale + " " + DateTime.Now.ToString().Replace("/", "-").Replace(":", "-") + ".png";
                 Application.CaptureScreenshot(screenshotFilename, scale);
             }
         }

@@ -188,9 +188,34 @@ public class RuleTests
             Assert.Equal(!flashes, inside);
         }
         MenuManager.flashes = true;
+        World.Start(1);
+        SpriteRenderer faded = GameObject.Find("Block").GetComponent<SpriteRenderer>();
+        faded.color = new Color(1, 1, 1, 0.5f);
+        faded.GetComponent<ColorChanger>().keepAlpha = true;
+        World.Run(1 / 60f);
+        Assert.Equal(0.5f, faded.color.a);
     }
 
     // Physics and pools
+
+    [Fact]
+    public void Falling_SameDropAt60And120FramesASecond()
+    {
+        foreach (Func<Transform> body in new Func<Transform>[] { () => hero.transform, () => World.Spawn(game.ballSpawner, Vector3.zero).transform,
+            () => { game.levels[0].boss.gameObject.SetActive(true); return game.levels[0].boss.transform; } })
+        {
+            float[] drops = new[] { 60, 120 }.Select(fps =>
+            {
+                World.Start(1);
+                Transform t = body();
+                t.position = new Vector3(100, 300, 0);
+                for (int i = 0; i < fps / 4; i++) Engine.Frame(1f / fps);
+                return 300 - t.position.y;
+            }).ToArray();
+            Assert.True(drops[0] > 5);
+            Assert.Equal(drops[0], drops[1], 0.01f);
+        }
+    }
 
     [Fact]
     public void Platform_CarriesTheHeroAndReversesAtItsStop()
