@@ -49,25 +49,24 @@ public class MyPlayer : BaseClass {
         camPos.y = tc.position.y + 16;
         camPos.x = tc.position.x;
 
-        // Bottom-left screen corner relative to the camera gives negative half extents, which is
-        // why the signs below look inverted.
-        Vector2 tempVector = (Vector2) camTrans.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector2(0, 0)));
+        // The bottom-left screen corner relative to the camera: minus the half extents of the view.
+        Vector2 corner = camTrans.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector2(0, 0)));
 
-        float topRightY = camPos.y + tempVector.y;
-        float bottomLeftY = camPos.y - tempVector.y;
-        float topRightX = camPos.x + tempVector.x;
-        float bottomLeftX = camPos.x - tempVector.x;
-        if(topRightY < 0) {
-            camPos.y = -tempVector.y;
+        float bottomY = camPos.y + corner.y;
+        float topY = camPos.y - corner.y;
+        float leftX = camPos.x + corner.x;
+        float rightX = camPos.x - corner.x;
+        if(bottomY < 0) {
+            camPos.y = -corner.y;
         }
-        if(bottomLeftY > levelTop) {
-            camPos.y = levelTop + tempVector.y;
+        if(topY > levelTop) {
+            camPos.y = levelTop + corner.y;
         }
-        if(topRightX < -8) {
-            camPos.x = -8 - tempVector.x;
+        if(leftX < -8) {
+            camPos.x = -8 - corner.x;
         }
-        if(bottomLeftX > levelRight) {
-            camPos.x = levelRight + tempVector.x;
+        if(rightX > levelRight) {
+            camPos.x = levelRight + corner.x;
         }
         camTrans.position = camPos;
     }
@@ -80,20 +79,20 @@ public class MyPlayer : BaseClass {
     void Update() {
         bool leftTouched = false;
         bool rightTouched = false;
-        bool raw_jump = false;
-        bool raw_move = false;
+        bool jumpHeld = false;
+        bool turnHeld = false;
         for(int i = 0; i < Input.touchCount; i++) {
             // Only touches on the bottom half of the screen count; left half turns, right half
             // jumps.
             if(Input.touches[i].position.y < Screen.height / 2) {
                 if(Input.touches[i].position.x < Screen.width / 2f) {
-                    raw_move = true;
+                    turnHeld = true;
                     oil1.tc.position = cam.ScreenToWorldPoint(Input.touches[i].position) + new Vector3(0, 0, 10);
                     oil1.visible = true;
                 } else {
                     // rightTouched is never set, so every right-half touch passes this check.
                     if(!rightTouched) {
-                        raw_jump = true;
+                        jumpHeld = true;
                         oil2.tc.position = cam.ScreenToWorldPoint(Input.touches[i].position) + new Vector3(0, 0, 10);
                         oil2.visible = true;
                     }
@@ -102,21 +101,21 @@ public class MyPlayer : BaseClass {
         }
 
         if(Input.GetKey(KeyCode.LeftArrow)) {
-            raw_move = true;
+            turnHeld = true;
             oil1.visible = true;
         }
 
         if(Input.GetKey(KeyCode.RightArrow)) {
-            raw_jump = true;
+            jumpHeld = true;
             oil2.visible = true;
         }
 
         // Releasing the input re-arms it; turn and jump fire once per press, not while held.
-        if(!raw_move) {
+        if(!turnHeld) {
             leftUsed = false;
             oil1.visible = false;
         }
-        if(!raw_jump) {
+        if(!jumpHeld) {
             rightUsed = false;
             oil2.visible = false;
         }
@@ -144,14 +143,14 @@ public class MyPlayer : BaseClass {
                 animCurrent = animWalk;
             }
 
-            if(raw_move && !leftUsed) {
+            if(turnHeld && !leftUsed) {
                 leftUsed = true;
                 dir *= -1;
 
                 btnLeft.gc.SetActive(false);
                 turn.Play();
             }
-            if(raw_jump && !rightUsed) {
+            if(jumpHeld && !rightUsed) {
                 rightUsed = true;
                 dY = 6;
 
@@ -219,26 +218,26 @@ public class MyPlayer : BaseClass {
         // Leads the camera 64 units ahead in the facing direction.
         float cameraX = tc.position.x + 64 * dir;
 
-        Vector2 tempVector = (Vector2) camTrans.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector2(0, 0)));
+        Vector2 corner = camTrans.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector2(0, 0)));
 
-        float topRightY = cameraY + tempVector.y;
-        float bottomLeftY = cameraY - tempVector.y;
-        float topRightX = cameraX + tempVector.x;
-        float bottomLeftX = cameraX - tempVector.x;
-        if(topRightY < 0) {
-            cameraY = -tempVector.y;
+        float bottomY = cameraY + corner.y;
+        float topY = cameraY - corner.y;
+        float leftX = cameraX + corner.x;
+        float rightX = cameraX - corner.x;
+        if(bottomY < 0) {
+            cameraY = -corner.y;
         }
-        if(bottomLeftY > levelTop) {
-            cameraY = levelTop + tempVector.y;
+        if(topY > levelTop) {
+            cameraY = levelTop + corner.y;
         }
 
-        if(topRightX < -8) {
-            cameraX = -8 - tempVector.x;
+        if(leftX < -8) {
+            cameraX = -8 - corner.x;
         }
         // The right bound is levelRight - 8 here but levelRight in Start, so the first frames may
         // glide.
-        if(bottomLeftX > levelRight - 8) {
-            cameraX = levelRight - 8 + tempVector.x;
+        if(rightX > levelRight - 8) {
+            cameraX = levelRight - 8 + corner.x;
         }
 
         // Lerping at 2/s makes the camera trail the target instead of snapping.
@@ -250,9 +249,9 @@ public class MyPlayer : BaseClass {
 
     Vector3 CheckVertical(Vector3 v) {
         if(dY <= 0) {
-            // temp collects a platform hit; stays null on solid ground so the platform carry
-            // stops.
-            temp = null;
+            // platformBelow collects a platform hit; stays null on solid ground so the platform
+            // carry stops.
+            platformBelow = null;
 
             // Two feet at x±4, probing 5 units down from 5 above the feet; either one grounds the
             // player.
@@ -260,7 +259,7 @@ public class MyPlayer : BaseClass {
             if(hit.collider != null && tc.position.y - hit.collider.transform.position.y >= -8) {
                 // Layer 9 holds the moving platforms.
                 if(hit.collider.gameObject.layer == 9) {
-                    temp = hit.collider.GetComponent<Platform>();
+                    platformBelow = hit.collider.GetComponent<Platform>();
                 }
                 grounded = true;
 
@@ -270,7 +269,7 @@ public class MyPlayer : BaseClass {
                 hit = Physics2D.Raycast((Vector2)v + new Vector2(-4, 5), -Vector2.up, 5f, combinedMask);
                 if(hit.collider != null && tc.position.y - hit.collider.transform.position.y >= -8) {
                     if(hit.collider.gameObject.layer == 9) {
-                        temp = hit.collider.GetComponent<Platform>();
+                        platformBelow = hit.collider.GetComponent<Platform>();
                     }
                     grounded = true;
 
@@ -280,7 +279,7 @@ public class MyPlayer : BaseClass {
                     grounded = false;
                 }
             }
-            currentPlatform = temp;
+            currentPlatform = platformBelow;
         } else {
             RaycastHit2D hit = Physics2D.Raycast((Vector2)v + new Vector2(+4, 21), +Vector2.up, 5f, blockMask);
             if(hit.collider != null) {
@@ -301,7 +300,7 @@ public class MyPlayer : BaseClass {
         return v;
     }
 
-    Platform temp;
+    Platform platformBelow;
 
     Vector3 CheckHorizontal(Vector3 v) {
         // Probes in the direction of actual motion, which lags dir during a turn.
