@@ -76,8 +76,8 @@ public class ResultScreen : MenuScreen
 
         // show_rate holds the play count at which to ask for a rating, and -1 means never ask.
         // When the prompt is shown, no ad is shown and count is not advanced.
-        int show_score = PlayerPrefs.GetInt("show_rate", 20);
-        if (show_score >= 0 && MenuManager.totalPlays >= show_score)
+        int showRate = PlayerPrefs.GetInt("show_rate", 20);
+        if (showRate >= 0 && MenuManager.totalPlays >= showRate)
         {
             AndroidRateUsPopUp rateUsPopUp = AndroidRateUsPopUp.Create("Support indie games!", "Please rate or review " + MenuManager.instance.gameName + " in the Play Store. It really helps the developers!",
                                         "https://play.google.com/store/apps/details?id=" + MenuManager.instance.droidAppId, "Rate now", "Maybe later", "Don't ask");
@@ -95,24 +95,24 @@ public class ResultScreen : MenuScreen
 			// Sets the gap to the next prompt. Starting from the default, the prompt appears at
 			// 20, 50, 90 and 140 plays, then every 60 plays. The gap grows only when totalPlays
 			// equals the stored value exactly.
-			int show = 0;
-			if (show_score == 20)
+			int gap;
+			if (showRate == 20)
             {
-                show = 30;
+                gap = 30;
             }
-			else if (show_score == 50)
+			else if (showRate == 50)
             {
-                show = 40;
+                gap = 40;
             }
-			else if (show_score == 90)
+			else if (showRate == 90)
             {
-                show = 50;
+                gap = 50;
             }
 			else
             {
-                show = 60;
+                gap = 60;
             }
-            PlayerPrefs.SetInt("show_rate", MenuManager.totalPlays + show);
+            PlayerPrefs.SetInt("show_rate", MenuManager.totalPlays + gap);
             PlayerPrefs.Save();
         }
         else if (!MenuManager.adsDisabled)
@@ -196,7 +196,7 @@ public class ResultScreen : MenuScreen
     /// </summary>
     public static string FormatTime(float time)
     {
-        float ms = Mathf.Floor(time % 1 * 100);
+        float hundredths = Mathf.Floor(time % 1 * 100);
         float sec = Mathf.Floor(time) % 60;
         float min = Mathf.Floor(Mathf.Floor(time) / 60);
 
@@ -211,11 +211,11 @@ public class ResultScreen : MenuScreen
             result += 0;
         }
         result += sec + ":";
-        if (ms < 10)
+        if (hundredths < 10)
         {
             result += 0;
         }
-        result += ms;
+        result += hundredths;
 
         return result;
     }

@@ -12,19 +12,19 @@ public class Timer : BaseClass {
     /// Shows time as hundredths, seconds and minutes over digits[0..8], lowest digit first.
     /// </summary>
     public void Show(float time) {
-        float miliseconds, seconds, minutes;
+        float hundredths, seconds, minutes;
 
         // E.g. 125.37 s gives 37 hundredths, 5 seconds, 2 minutes.
-        miliseconds = Mathf.Floor((time % 1) * 100);
+        hundredths = Mathf.Floor((time % 1) * 100);
         seconds = Mathf.Floor(time) % 60;
         minutes = Mathf.Floor(Mathf.Floor(time) / 60);
 
-        digits[0].sc.sprite = sprites[(int)Mathf.Floor(miliseconds % 10)];
+        digits[0].sc.sprite = sprites[(int)Mathf.Floor(hundredths % 10)];
         // Values below 10 get a leading zero sprite in the tens digit.
-        if(miliseconds < 10)
+        if(hundredths < 10)
             digits[1].sc.sprite = sprites[0];
         else
-            digits[1].sc.sprite = sprites[(int)Mathf.Floor(miliseconds / 10)];
+            digits[1].sc.sprite = sprites[(int)Mathf.Floor(hundredths / 10)];
 
         digits[2].sc.sprite = sprites[(int)Mathf.Floor(seconds % 10)];
         if(seconds < 10)
