@@ -55,8 +55,8 @@ public class Anchor : BaseClass {
         }
 
         // ScreenToWorldPoint's depth comes from offset.z; the object's own z is kept afterward.
-        Vector3 temp = cam.ScreenToWorldPoint((Vector3)(screen + (Vector2)offset));
-        temp.z = tc.position.z;
-        tc.position = temp;
+        Vector3 world = cam.ScreenToWorldPoint(screen + (Vector2)offset);
+        world.z = tc.position.z;
+        tc.position = world;
     }
 }

@@ -51,8 +51,7 @@ public class BossMan : BaseClass {
 
     // A targetPos of 0 means no jump has picked a target yet.
     if (activated && targetPos != 0) {
-      float x = v.x;
-      x = Mathf.Lerp(v.x, targetPos, Time.deltaTime*5);
+      float x = Mathf.Lerp(v.x, targetPos, Time.deltaTime*5);
 
       // Lerp toward the target, but horizontal speed is capped at 5 units per tick.
       if (x-v.x > 5*dt) v.x+=5*dt;

@@ -5,10 +5,6 @@ using UnityEngine;
 /// </summary>
 public class ButtonHandler : BaseClass
 {
-    public ButtonHandler()
-    {
-    }
-
     public virtual bool Handle(MyButton.ActionInfo action)
     {
         return false;

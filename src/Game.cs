@@ -101,13 +101,13 @@ public class Game : BaseClass {
     if (level < 10) {
       digit2.gc.SetActive(false);
     }
-    else digit2.sc.sprite = timer.sprites[(int)Mathf.Floor(level/10)];
+    else digit2.sc.sprite = timer.sprites[level/10];
 
-    digit1.sc.sprite = timer.sprites[(int)Mathf.Floor(level%10)];
+    digit1.sc.sprite = timer.sprites[level%10];
     }
 	}
 
-  System.Collections.IEnumerator CoThumb() {
+  IEnumerator CoThumb() {
     yield return new WaitForSeconds(0.1f);
 
     Everyplay.TakeThumbnail();

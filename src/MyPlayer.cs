@@ -77,7 +77,6 @@ public class MyPlayer : BaseClass {
     public BaseClass btnRight;
 
     void Update() {
-        bool leftTouched = false;
         bool rightTouched = false;
         bool jumpHeld = false;
         bool turnHeld = false;

@@ -4,10 +4,6 @@ public class Sfx : BaseClass
 {
     private float volume;
 
-    public Sfx()
-    {
-    }
-
     void Start()
     {
         SfxManager.instance.Register(this);

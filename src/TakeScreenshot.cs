@@ -14,8 +14,7 @@ public class TakeScreenshot : MonoBehaviour
     /// </summary>
     IEnumerator Start()
     {
-        bool doit = true;
-        if (doit && Application.isEditor)
+        if (Application.isEditor)
         {
             while (true)
             {
