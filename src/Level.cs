@@ -21,27 +21,27 @@ public class Level : BaseClass {
 
     // Strips CR so files with Windows line endings split cleanly.
     string[] lines = level.text.Replace("\r", string.Empty).Split('\n');
-    int l = 0;
+    int dataStart = 0;
 
     for (int i = 0; i < lines.Length; i++) {
       string[] words = lines[i].Split('=');
-      // Tile rows begin on the line after "data=…"; when no such line exists, l stays 0 and the
-      // whole file is parsed as tiles.
+      // Tile rows begin on the line after "data=…"; when no such line exists, dataStart stays 0
+      // and the whole file is parsed as tiles.
       if (words.Length == 2 && words[0] == "data") {
-        l = i+1;
+        dataStart = i+1;
         break;
       }
     }
 
     // Rows are counted from the file bottom, so row i sits at height (lines.Length-i)*16.
-    int height = lines.Length-l;
+    int height = lines.Length-dataStart;
 
     Game.instance.player.levelTop = height*16+8;
     // Width comes from the first data row; a trailing comma adds an empty field, so this count
     // minus 1 gives the right edge.
-    Game.instance.player.levelRight = (lines[l].Split(',').Length-1)*16;
+    Game.instance.player.levelRight = (lines[dataStart].Split(',').Length-1)*16;
 
-    for (int i = l; i < lines.Length; i++) {
+    for (int i = dataStart; i < lines.Length; i++) {
       string[] numbers = lines[i].Split(',');
 
       Platform lastPlatform = null;

@@ -171,7 +171,7 @@ public class MenuManager : BaseClass
 	    }
 	}
 	
-	public static void ThumbnailReadyAtFilePathDelegate(string path)
+	public static void OnThumbnailReadyAtFilePath(string path)
 	{
 		thumbnailPath = path;
 	}
@@ -189,7 +189,7 @@ public class MenuManager : BaseClass
 			disabledTime = DateTime.Parse(dt);
 			
 			Everyplay.ReadyForRecording += OnReadyForRecording;
-			Everyplay.ThumbnailReadyAtFilePath += ThumbnailReadyAtFilePathDelegate;
+			Everyplay.ThumbnailReadyAtFilePath += OnThumbnailReadyAtFilePath;
 			
 			AdBuddizBinding.SetAndroidPublisherKey("YOUR_ADBUDDIZ_ANDROID_PUBLISHER_KEY");
 			AdBuddizBinding.SetIOSPublisherKey("YOUR_ADBUDDIZ_IOS_PUBLISHER_KEY");
@@ -229,13 +229,13 @@ public class MenuManager : BaseClass
 		
 		currentScreen = null;
 		
-		MenuScreen[] ms = tc.GetComponentsInChildren<MenuScreen>(true);
+		MenuScreen[] menuScreens = tc.GetComponentsInChildren<MenuScreen>(true);
 		
-		for (int i = 0; i < ms.Length; i++)
+		for (int i = 0; i < menuScreens.Length; i++)
 		{
-			screens[ms[i].name] = ms[i];
-			ms[i].Init();
-			ms[i].gc.SetActive(false);
+			screens[menuScreens[i].name] = menuScreens[i];
+			menuScreens[i].Init();
+			menuScreens[i].gc.SetActive(false);
 		}
 	}
 	

@@ -260,19 +260,19 @@ public class MyButton : BaseClass
         for (int i = 0; i < actions.Length; i++)
         {
             // Only the android flag decides whether an action runs.
-            bool all = false;
+            bool run = false;
 
             if (actions[i].ios)
             {
             }
             if (actions[i].android)
             {
-                all = true;
+                run = true;
             }
             if (actions[i].web)
             {
             }
-            if (all)
+            if (run)
             {
                 // A handler that returns true consumes the action, so no click sound plays and
                 // Execute is not started.
